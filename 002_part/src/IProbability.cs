@@ -1,0 +1,7 @@
+/// <summary>
+/// An item's weight for RandomChoiceProbability.
+/// </summary>
+public interface IProbability
+{
+    float Probability { get; }
+}
