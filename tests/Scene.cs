@@ -22,7 +22,7 @@ static class Scene
         Settings.MusicMixerGroup = new AudioMixerGroup { name = "Music" };
         Settings.GameplaySoundMixerGroup = new AudioMixerGroup { name = "GameplaySounds" };
         Settings.GameplayMusicMixerGroup = new AudioMixerGroup { name = "GameplayMusic" };
-        Add<AudioPlayer>("Audio Player", "AudioSettings", Settings);
+        Place<AudioPlayer>("Audio Player", "AudioSettings", Settings);
     }
 
     public static AudioClipContext Clip(ChannelType type, float seconds = 1)
@@ -36,18 +36,32 @@ static class Scene
     /// <summary>
     /// A new active object with the component, its fields given as name and value pairs.
     /// </summary>
-    public static T Add<T>(string name, params object[] fields) where T : Component
+    public static T Place<T>(string name, params object[] fields) where T : Component
+    {
+        var component = Add<T>(Inactive(name), fields);
+        component.gameObject.SetActive(true);
+        return component;
+    }
+
+    // An object waits inactive while its components' fields are set, as in a scene being loaded.
+    public static GameObject Inactive(string name)
     {
         var gameObject = new GameObject(name);
         gameObject.SetActive(false);
+        return gameObject;
+    }
+
+    public static T Add<T>(GameObject gameObject, params object[] fields) where T : Component
+    {
         var component = gameObject.AddComponent<T>();
         for (var i = 0; i < fields.Length; i += 2)
             Engine.SetField(component, (string)fields[i], fields[i + 1]);
-        gameObject.SetActive(true);
         return component;
     }
 
     public static AudioSource[] Sources() => Object.FindObjectsOfType<AudioSource>(true);
+
+    public static AudioSource SourceOf(AudioClipContext clip) => System.Array.Find(Sources(), s => s.clip == clip.Clip);
 
     public static float Volume(ChannelType type) => FadeMixerGroup.GetVolume(Settings.AudioMixer, type.ToString());
 }

@@ -51,7 +51,7 @@ public class PlaySound : MonoBehaviour
         {
             // Captures the position now, while the transform is still valid, so the sound plays
             // where the object disappeared.
-            AudioPlayer.Play(AudioContext, new AudioContext() { Position = transform.position }, AudioContext.Looping);
+            AudioPlayer.Play(AudioContext, new AudioContext() { Position = transform.position, Is3D = true }, AudioContext.Looping);
         }
         if (StopOnDisable)
         {
