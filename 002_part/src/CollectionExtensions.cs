@@ -18,15 +18,15 @@ public static class CollectionExtensions {
     }
 
     /// <summary>
-    /// Draws a standard-normal value with the Box-Muller transform and scales it by the last index,
-    /// so picks bunch around index 0.
+    /// Draws a standard-normal value with the Box-Muller transform, scales it by the last index and
+    /// clamps it to the list, so picks bunch at index 0.
     /// </summary>
     public static T RandomChoiceGausse<T>(this IList<T> collection, System.Random random)
     {
         var u1 = random.NextDouble();
         var u2 = random.NextDouble();
         var z0 = Math.Sqrt(-2.0 * Math.Log(u1)) * Math.Sin(2.0 * Math.PI * u2);
-        return collection[Mathf.RoundToInt((float)(z0 * (collection.Count - 1)))];
+        return collection[Mathf.Clamp(Mathf.RoundToInt((float)(z0 * (collection.Count - 1))), 0, collection.Count - 1)];
     }
 
     public static T RandomChoice<T>(this IList<T> collection, System.Random random)
@@ -273,7 +273,7 @@ public static class CollectionExtensions {
     {
         // A start past the end gives an empty result. For Count 5, from 3 and count 10, two items
         // are copied.
-        if (list.Count < from) count = 0;
+        if (list.Count < from) return new T[0];
         count = Math.Min(list.Count - from, count);
         var array = new T[count];
         for (var i = 0; i < count; i++)

@@ -93,6 +93,6 @@ public static class GameObjectExtensions
 
     public static IEnumerable<T> FindObjectOfTypeScene<T>() where T: MonoBehaviour 
     {
-        return default;
+        return Object.FindObjectsOfType<T>(true);
     }
 }
