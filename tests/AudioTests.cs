@@ -75,6 +75,7 @@ public class AudioTests
         var music = Scene.Clip(ChannelType.Music, 0.2f);
         music.InfinityLoop = music.Looping = true;
         var cancellation = new CancellationTokenSource();
+        Time.timeScale = 0; // the duration is real time, so a stopped game clock does not hold it
         AudioPlayer.Play(siren);
         AudioPlayer.Play(music, false, cancellation);
 
@@ -205,6 +206,7 @@ public class AudioTests
         var fades = AudioFadeController.Instance;
         object menu = "menu", dialog = "dialog", hint = "hint";
         fades.AddData(menu, new FadeData(0.5f, 0, 0, 0, 0), ChannelType.Sounds);
+        fades.AddData(menu, new FadeData(0.5f, 0, 0, 0, 0), ChannelType.GameplaySounds);
         Assert.Equal(0.5f, Scene.Volume(ChannelType.Sounds), 3);
         fades.AddData(dialog, new FadeData(0.3f, 0, 0, 0, 0), ChannelType.GameplaySounds);
         fades.AddData(hint, new FadeData(0.8f, 0, 0, 0, 0), ChannelType.GameplaySounds);
@@ -217,6 +219,9 @@ public class AudioTests
         Assert.Equal(0.5f, Scene.Volume(ChannelType.GameplaySounds), 3);
         fades.RemoveData(menu, ChannelType.GameplaySounds);
         Assert.Equal(1f, Scene.Volume(ChannelType.GameplaySounds), 3);
+        Assert.Equal(0.5f, Scene.Volume(ChannelType.Sounds), 3);
+        fades.RemoveData(menu, ChannelType.Sounds);
+        Assert.Equal(1f, Scene.Volume(ChannelType.Sounds), 3);
     }
 
     [Fact]
@@ -234,6 +239,16 @@ public class AudioTests
         Assert.InRange(Scene.Volume(ChannelType.Music), 0.4f, 0.8f);
         Engine.Run(0.6f);
         Assert.Equal(1f, Scene.Volume(ChannelType.Music), 3);
+
+        // A request during the fade back interrupts it and applies at once; the next one fades again.
+        fades.AddData(this, new FadeData(0.2f, 0, 0, 0, 1), ChannelType.Music);
+        fades.RemoveData(this, ChannelType.Music);
+        Engine.Run(0.5f);
+        fades.AddData("menu", new FadeData(0.9f, 0, 0, 1, 0), ChannelType.Music);
+        Assert.Equal(0.9f, Scene.Volume(ChannelType.Music), 3);
+        fades.AddData("dialog", new FadeData(0.5f, 0, 0, 1, 0), ChannelType.Music);
+        Engine.Tick();
+        Assert.InRange(Scene.Volume(ChannelType.Music), 0.85f, 0.9f);
     }
 
     [Fact]

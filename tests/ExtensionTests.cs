@@ -95,7 +95,7 @@ public class ExtensionTests
         Assert.Equal(new[] { 0, 1, 2 }, list);
         var trimmed = new List<int> { 0, 1, 2, 3, 4, 5 };
         trimmed.TrimToRange(1, 3);
-        Assert.Equal(new[] { 0, 1, 5 }, trimmed);
+        Assert.Equal(new[] { 1, 2, 3 }, trimmed);
         var names = new List<string>();
         Assert.False(names.AddIfNotNull(null));
         Assert.True(names.AddIfNotNull("a"));

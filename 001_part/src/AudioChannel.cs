@@ -173,14 +173,12 @@ public class AudioChannel : MonoBehaviour
         var awaiter = new WaitForSecondsRealtime(1f / 60f);
         if(!clipContext.InfinityLoop)
         {
-            // A looping clip with a finite life stops after Duration. The total adds
-            // Time.deltaTime while each wait is real time, so the two clocks can drift apart.
+            // A looping clip with a finite life stops after Duration in real time.
             if (clipContext.Looping)
             {
-                var delta = Time.deltaTime;
-                while (delta < clipContext.Duration)
+                var start = Time.realtimeSinceStartup;
+                while (Time.realtimeSinceStartup - start < clipContext.Duration)
                 {
-                    delta += Time.deltaTime;
                     if (cancellationToken.IsCancellationRequested)
                     {
                         Stop();

@@ -10,16 +10,20 @@ using UnityEngine;
 public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
 {
     /// <summary>
-    /// Music has its own requests. All other channel types share SoundData.
+    /// Each channel type has its own requests.
     /// </summary>
     private Dictionary<object, FadeData> MusicData;
     private Dictionary<object, FadeData> SoundData;
+    private Dictionary<object, FadeData> GameplaySoundData;
+    private Dictionary<object, FadeData> GameplayMusicData;
     private Dictionary<ChannelType, float> CurrentVolume;
     private Dictionary<ChannelType, Coroutine> FadeRoutines;
     protected override void AwakeInternal()
     {
         MusicData = new Dictionary<object, FadeData>();
         SoundData = new Dictionary<object, FadeData>();
+        GameplaySoundData = new Dictionary<object, FadeData>();
+        GameplayMusicData = new Dictionary<object, FadeData>();
         CurrentVolume = new Dictionary<ChannelType, float>
         {
             { ChannelType.Music, 1 },
@@ -73,13 +77,14 @@ public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
             if (FadeRoutines[type] != null)
             {
                 StopCoroutine(FadeRoutines[type]);
+                FadeRoutines[type] = null;
                 noWaiting = true;
             }
                 
-            // The first request only ever lowers the volume. A target above the current volume is
-            // stored but not applied.
+            // The first request lowers the volume, or replaces an interrupted fade back. Otherwise a
+            // target above the current volume is stored but not applied.
             if(!Mathf.Approximately(CurrentVolume[type], instructionData.FadeToValue)
-               && CurrentVolume[type] > instructionData.FadeToValue)
+               && (CurrentVolume[type] > instructionData.FadeToValue || noWaiting))
                 launchFading(noWaiting);
 
             data.Add(provider, instructionData);
@@ -96,6 +101,7 @@ public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
             if (FadeRoutines[type] != null)
             {
                 StopCoroutine(FadeRoutines[type]);
+                FadeRoutines[type] = null;
                 noWaiting = true;
             }
 
@@ -146,6 +152,7 @@ public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
         {
             CurrentVolume[type] = nextData.FadeToValue;
             AudioPlayer.ChangeAttunement(type, nextData.FadeToValue);
+            FadeRoutines[type] = null;
             return;
         }
         
@@ -156,7 +163,13 @@ public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
 
     private Dictionary<object, FadeData> GetDataByType(ChannelType type)
     {
-        return type == ChannelType.Music ? MusicData : SoundData;
+        return type switch
+        {
+            ChannelType.Music => MusicData,
+            ChannelType.GameplaySounds => GameplaySoundData,
+            ChannelType.GameplayMusic => GameplayMusicData,
+            _ => SoundData,
+        };
     }
 
     private IEnumerator FadeMusic(float from, float to, float time, float startDelay, ChannelType type)

@@ -56,6 +56,7 @@ public class PlaySound : MonoBehaviour
         if (StopOnDisable)
         {
             CancellationTokenSource?.Cancel();
+            CancellationTokenSource?.Dispose();
         }
     }
 }

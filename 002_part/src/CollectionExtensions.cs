@@ -357,7 +357,8 @@ public static class CollectionExtensions {
 
     public static void TrimToRange<T>(this List<T> list, int from, int count)
     {
-        list.RemoveRangeSafe(from + 1, list.Count - count);
+        list.RemoveRangeSafe(from + count, list.Count - count);
+        list.RemoveRangeSafe(0, from);
     }
 
     public static int FindIndex<T>(this IList<T> array, Predicate<T> match)
