@@ -86,10 +86,10 @@ public class AudioChannel : MonoBehaviour
     /// </summary>
     public void ForcedSetPause(bool isPause)
     {
-        var oldPause = IsIgnoredPause;
+        var oldIgnoredPause = IsIgnoredPause;
         IsIgnoredPause = false;
         Pause = isPause;
-        IsIgnoredPause = oldPause;
+        IsIgnoredPause = oldIgnoredPause;
     }
 
     /// <summary>

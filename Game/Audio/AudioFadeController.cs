@@ -172,7 +172,7 @@ public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
         };
     }
 
-    private IEnumerator FadeMusic(float from, float to, float time, float startDelay, ChannelType type)
+    private IEnumerator FadeVolume(float from, float to, float time, float startDelay, ChannelType type)
     {
         yield return new WaitForSecondsRealtime(startDelay);
         // Uses unscaled time so that fades still run while the game is paused.
@@ -190,14 +190,14 @@ public class AudioFadeController : SingletonMonoBehaviour<AudioFadeController>
         FadeRoutines[type] = null;
     }
 
-    private Coroutine LaunchTo(FadeData data, ChannelType type, float @from, bool ignoreDelay)
+    private Coroutine LaunchTo(FadeData data, ChannelType type, float from, bool ignoreDelay)
     {
-        return StartCoroutine(FadeMusic(@from, data.FadeToValue, data.InTransitionDuration,
+        return StartCoroutine(FadeVolume(from, data.FadeToValue, data.InTransitionDuration,
             ignoreDelay?0: data.StartToFadeDelay, type));
     }
     private Coroutine LaunchBackToUser(FadeData data, ChannelType type)
     {
-        return StartCoroutine(FadeMusic(CurrentVolume[type], 1, data.OutTransitionDuration,
+        return StartCoroutine(FadeVolume(CurrentVolume[type], 1, data.OutTransitionDuration,
             data.StartOutFadeDelay, type));
     }
 }
