@@ -249,15 +249,15 @@ public static class CollectionExtensions {
             indexes.Add(i);
         indexes.Shuffle(random);
         indexes = indexes.Slice(0, count);
-        var list2 = new T[indexes.Count];
+        var result = new T[indexes.Count];
         var index = 0;
-        foreach (var index2 in indexes)
+        foreach (var listIndex in indexes)
         {
-            list2[index] = list[index2];
+            result[index] = list[listIndex];
             index++;
         }
 
-        return list2;
+        return result;
     }
 
     public static bool AddIfNotNull<T>(this IList<T> collection, T value) where T : class
@@ -339,10 +339,10 @@ public static class CollectionExtensions {
     {
         if (list.Count < from) count = 0;
         count = Math.Min(list.Count - from, count);
-        var list2 = new List<T>();
+        var result = new List<T>();
         for (var i = 0; i < count; i++)
-            list2.Add(list[from + i]);
-        return list2;
+            result.Add(list[from + i]);
+        return result;
     }
 
     public static void RemoveRangeSafe<T>(this List<T> list, int from, int count)

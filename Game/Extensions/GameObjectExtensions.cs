@@ -5,13 +5,13 @@ public static class GameObjectExtensions
 {
     public static GameObject Create(string name, Transform parent)
     {
-        var bg = new GameObject(name);
+        var gameObject = new GameObject(name);
         // SetParent keeps the world position, so the local pose is reset afterwards to sit at the
         // parent's origin. Scale is left as it is.
-        bg.transform.SetParent(parent);
-        bg.transform.localPosition = Vector3.zero;
-        bg.transform.localRotation = Quaternion.identity;
-        return bg;
+        gameObject.transform.SetParent(parent);
+        gameObject.transform.localPosition = Vector3.zero;
+        gameObject.transform.localRotation = Quaternion.identity;
+        return gameObject;
     }
 
     public static IEnumerable<TComponent> GetComponentsInChildrenByFirstInclude<TComponent>(this GameObject gameObject,
@@ -36,23 +36,23 @@ public static class GameObjectExtensions
     }
 
     public static IEnumerable<TComponent> GetComponentsInChildrens<TComponent>(this GameObject gameObject,
-        System.Func<TComponent, bool> shouldGoDipper)
+        System.Func<TComponent, bool> shouldGoDeeper)
         where TComponent : Component
     {
-        bool goDipper = true;
+        bool goDeeper = true;
         foreach (var comp in gameObject.GetComponents<TComponent>())
         {
             yield return comp;
             // Goes deeper only if every component here passes the check. An object with none
             // always goes deeper. Runs lazily as the result is enumerated.
-            goDipper &= shouldGoDipper(comp);
+            goDeeper &= shouldGoDeeper(comp);
         }
 
-        if (!goDipper) yield break;
+        if (!goDeeper) yield break;
 
         foreach (Transform child in gameObject.transform)
         {
-            foreach (var comp in child.gameObject.GetComponentsInChildrens<TComponent>(shouldGoDipper))
+            foreach (var comp in child.gameObject.GetComponentsInChildrens<TComponent>(shouldGoDeeper))
             {
                 yield return comp;
             }
@@ -76,7 +76,7 @@ public static class GameObjectExtensions
         var comp = go.GetComponent<T>();
         if (!comp)
         {
-            comp = go.gameObject.AddComponent<T>();
+            comp = go.AddComponent<T>();
         }
 
         return comp;

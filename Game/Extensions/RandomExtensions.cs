@@ -10,11 +10,11 @@ public static class RandomExtensions {
 
 	public static float ToRandomInt(this Vector2Int range) {
 		// The upper bound is exclusive: (2, 5) gives 2, 3 or 4.
-		return (float)random.Next(range.x, range.y);
+		return random.Next(range.x, range.y);
 	}
 
 	public static int ToRandomInt(this Vector2 range) {
 		// The casts truncate toward zero before drawing, and the upper bound is exclusive.
-		return (int)random.Next((int)range.x, (int)range.y);
+		return random.Next((int)range.x, (int)range.y);
 	}
 }

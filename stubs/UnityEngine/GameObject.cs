@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public int layer { get; set; }
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
